@@ -9,6 +9,7 @@ namespace Csv2Xml
     {
         static int Main(string[] args)
         {
+            Encoding.RegisterProvider(CodePagesEncodingProvider.Instance);
             // args[0] is the input CSV and args[1] the output XML path.
             using (var parser = new TextFieldParser(args[0], Encoding.GetEncoding("Shift_JIS")))
             {
