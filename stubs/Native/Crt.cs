@@ -12,7 +12,7 @@ internal partial class Module1
 	private static readonly Dictionary<uint, Stack<uint>> freedBlocks = new Dictionary<uint, Stack<uint>>();
 	private static uint heapNext, heapEnd, regionHint = 0x10000000u;
 
-	[DllImport("libc", SetLastError = true)]
+	[DllImport("libc")]
 	private static extern nint mmap(nint addr, nuint length, int prot, int flags, int fd, nint offset);
 
 	// Maps a read-write region of at least the given size at the first free address below 2 GB
