@@ -10,7 +10,7 @@ unsafe class Example
 {
     static void Main(string[] args)
     {
-        ff* queue = Module1.InitStatQueue((ff*)Module1.@new(12));
+        StatQueue* queue = Module1.InitStatQueue((StatQueue*)Module1.@new(12));
         STAT_ITEM* item = (STAT_ITEM*)Module1.@new(12);
         foreach (string reading in args.Length > 0 ? args : new[] { "10", "20", "30" })
         {

@@ -41,14 +41,14 @@ public unsafe class NativeTests
         *(int*)(nics + 8) = 2;
         float* nic = (float*)*(int*)(nics + 4);
         (nic[1], nic[2], nic[4], nic[5]) = (1.5f, 2.0f, 0.5f, 4.5f);
-        Assert.Equal(35f, Module1.GetMaxDiskBusyPercent(null, (kl*)disks), 4);
-        Assert.Equal(5f, Module1.GetMaxNicLoad(null, (kn*)nics), 4);
+        Assert.Equal(35f, Module1.GetMaxDiskBusyPercent(null, (DiskArray*)disks), 4);
+        Assert.Equal(5f, Module1.GetMaxNicLoad(null, (NicArray*)nics), 4);
     }
 
     [Fact]
     public void StatQueueGrowsAndAverages()
     {
-        ff* queue = Module1.InitStatQueue((ff*)New(12));
+        StatQueue* queue = Module1.InitStatQueue((StatQueue*)New(12));
         Assert.Equal(-1f, Module1.GetAverageStat(null, queue, 0));
         uint item = New(12);
         for (int i = 1; i <= 20; i++)
@@ -71,9 +71,9 @@ public unsafe class NativeTests
         uint holder = New(8);
         uint Node(uint key, bool nil)
         {
-            Module1.InitNodeHolder((oy*)holder, null);
-            Module1.AllocateNodeHolder((oy*)holder);
-            uint node = (uint)Module1.ReleaseNodeHolder((oy*)holder);
+            Module1.InitNodeHolder((AlertMapNodeHolder*)holder, null);
+            Module1.AllocateNodeHolder((AlertMapNodeHolder*)holder);
+            uint node = (uint)Module1.ReleaseNodeHolder((AlertMapNodeHolder*)holder);
             new Span<byte>((void*)node, 44).Clear();
             *(sbyte*)(node + 13) = (sbyte)(nil ? 1 : 0);
             *(uint*)(node + 16) = key;
@@ -87,26 +87,26 @@ public unsafe class NativeTests
         uint map = New(8), iterator = New(4);
         *(int*)map = (int)head;
         uint key = 5;
-        Module1.FindMapEntry((hp*)map, (tk*)iterator, &key);
-        Assert.Equal(77, *(int*)((uint)Module1.GetMapValue((tk*)iterator) + 4));
+        Module1.FindMapEntry((AlertMap*)map, (AlertMapIterator*)iterator, &key);
+        Assert.Equal(77, *(int*)((uint)Module1.GetMapValue((AlertMapIterator*)iterator) + 4));
         key = 7;
-        Assert.Equal((int)head, *(int*)Module1.FindMapEntry((hp*)map, (tk*)iterator, &key));
+        Assert.Equal((int)head, *(int*)Module1.FindMapEntry((AlertMap*)map, (AlertMapIterator*)iterator, &key));
 
         // A map entry is copied whole, key and record.
         uint copy = New(28);
-        Module1.InitAlertEntry((ms*)copy, (my*)(five + 16));
+        Module1.InitAlertEntry((AlertEntry*)copy, (AlertPair*)(five + 16));
         Assert.Equal((5, 77), (*(int*)copy, *(int*)(copy + 4)));
 
         uint listHolder = New(8);
-        Module1.InitListNodeHolder((ov*)listHolder, null);
-        Module1.AllocateListNodeHolder((ov*)listHolder);
+        Module1.InitListNodeHolder((AlertListNodeHolder*)listHolder, null);
+        Module1.AllocateListNodeHolder((AlertListNodeHolder*)listHolder);
         Assert.NotEqual(0, *(int*)(listHolder + 4));
     }
 
     [Fact]
     public void StringsGrowOntoTheHeapAndCharsCompare()
     {
-        ec* text = (ec*)NewString();
+        StdString* text = (StdString*)NewString();
         Module1.AssignString(text, (sbyte*)Chars("short"));
         Assert.Equal(("short", 15), (Text(Module1.GetStringData(text)), *(int*)((uint)text + 20)));
         string longText = "a string longer than fifteen chars";
@@ -155,7 +155,7 @@ public unsafe class NativeTests
         uint cstring = New(4);
         *(int*)cstring = (int)Chars("second");
         Assert.Equal(0, Module1.AddString(array, (sbyte*)Chars("first")));
-        Assert.Equal(1, Module1.AddString(array, (ATL.br*)cstring));
+        Assert.Equal(1, Module1.AddString(array, (ATL.CString*)cstring));
         int* data = (int*)*(int*)((uint)array + 4);
         Assert.NotEqual(*(int*)cstring, data[1]);
         Assert.Equal(("first", "second"), (Text((sbyte*)data[0]), Text((sbyte*)data[1])));
@@ -193,8 +193,8 @@ public unsafe class NativeTests
         uint exception = New(52);
         *(int*)(exception + 24) = 15;
         *(int*)(exception + 48) = 15;
-        Module1.AssignString((ec*)(exception + 4), (sbyte*)Chars("disk full"));
-        Module1.AssignString((ec*)(exception + 28), (sbyte*)Chars("the disk C: has no free space left"));
+        Module1.AssignString((StdString*)(exception + 4), (sbyte*)Chars("disk full"));
+        Module1.AssignString((StdString*)(exception + 28), (sbyte*)Chars("the disk C: has no free space left"));
         Assert.Equal("disk full", Text(Module1.GetExceptionMessage((LV_Exception*)exception)));
         Assert.Equal("the disk C: has no free space left", Text(Module1.GetExceptionDetail((LV_Exception*)exception)));
     }
@@ -204,17 +204,17 @@ public unsafe class NativeTests
     {
         uint buffer = New(64), chars = Chars("abc");
         (*(int*)(buffer + 4), *(int*)(buffer + 8), *(int*)(buffer + 60)) = ((int)chars, (int)chars + 2, 2);
-        Assert.Equal('b', Module1.PutBackChar((fn*)buffer, 'b'));
+        Assert.Equal('b', Module1.PutBackChar((FileBuffer*)buffer, 'b'));
         Assert.Equal((int)chars + 1, *(int*)(buffer + 8));
-        Assert.Equal(-1, Module1.PutBackChar((fn*)buffer, 'x'));
+        Assert.Equal(-1, Module1.PutBackChar((FileBuffer*)buffer, 'x'));
         *(int*)(buffer + 60) = 0;
-        Assert.Equal('x', Module1.PutBackChar((fn*)buffer, 'x'));
+        Assert.Equal('x', Module1.PutBackChar((FileBuffer*)buffer, 'x'));
         Assert.Equal("xbc", Text((sbyte*)chars));
-        Assert.Equal(-1, Module1.PutBackChar((fn*)buffer, 'y'));
+        Assert.Equal(-1, Module1.PutBackChar((FileBuffer*)buffer, 'y'));
 
         uint position = New(16);
         (*(long*)position, *(long*)(position + 8)) = (100, 5);
-        Assert.Equal(105, Module1.GetStreamOffset((fo*)position));
+        Assert.Equal(105, Module1.GetStreamOffset((StreamPosition*)position));
         Assert.Equal(2, Module1.TranslateOpenMode(1));
         Assert.Equal(4 | 8 | 0x10, Module1.TranslateOpenMode(2 | 4 | 8));
     }

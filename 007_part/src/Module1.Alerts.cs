@@ -3,14 +3,14 @@ internal partial class Module1
 	private unsafe static AFX_MSGMAP* messageMap;
 
 	// Whether the queue holds a reading for each minute of the window; an empty queue never does.
-	internal unsafe static bool dnp(PerformanceAlertChecker* checker, ff* statQueue, uint statMinutes)
+	internal unsafe static bool dnp(PerformanceAlertChecker* checker, StatQueue* statQueue, uint statMinutes)
 	{
 		uint count = GetStatCount(statQueue);
 		return count != 0 && count >= statMinutes;
 	}
 
 	// The sum of the queued readings: the float at offset 8 of each 12-byte STAT_ITEM.
-	internal unsafe static float dnr(PerformanceAlertChecker* checker, ff* statQueue)
+	internal unsafe static float dnr(PerformanceAlertChecker* checker, StatQueue* statQueue)
 	{
 		float total = 0f;
 		for (uint item = (uint)(*(int*)statQueue); item != (uint)(*(int*)((uint)statQueue + 4)); item += 12)

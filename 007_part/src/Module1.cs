@@ -4,31 +4,31 @@ using std;
 
 internal partial class Module1
 {
-	internal unsafe static ix* GetAllocatorBase(jr* self) => (ix*)self;
+	internal unsafe static AlertListAllocator* GetAllocatorBase(AlertListAlloc* self) => (AlertListAllocator*)self;
 
 	internal unsafe static bool* ForwardBool(bool* _Arg) => _Arg;
 
-	internal unsafe static oi* ForwardConstIterator(oi* _Arg) => _Arg;
+	internal unsafe static AlertConstIterator* ForwardConstIterator(AlertConstIterator* _Arg) => _Arg;
 
-	internal unsafe static os* ConstructInsertResult(os* self, js** _Val1, bool* _Val2)
+	internal unsafe static AlertInsertResult* ConstructInsertResult(AlertInsertResult* self, AlertTreeNode** _Val1, bool* _Val2)
 	{
 		*(int*)self = (int)(uint)(*(int*)_Val1);
 		*(sbyte*)((uint)self + 4) = *(sbyte*)_Val2;
 		return self;
 	}
 
-	internal unsafe static os* ConstructInsertResultMoved(os* self, js** _Val1, bool* _Val2)
+	internal unsafe static AlertInsertResult* ConstructInsertResultMoved(AlertInsertResult* self, AlertTreeNode** _Val1, bool* _Val2)
 	{
 		*(int*)self = (int)(uint)(*(int*)_Val1);
 		*(sbyte*)((uint)self + 4) = *(sbyte*)_Val2;
 		return self;
 	}
 
-	internal unsafe static mx* ForwardTreeIterator(mx* _Arg) => _Arg;
+	internal unsafe static AlertTreeIterator* ForwardTreeIterator(AlertTreeIterator* _Arg) => _Arg;
 
 	internal unsafe static tagPERFALERTSTRUCT* ForwardPerfAlert(tagPERFALERTSTRUCT* _Arg) => _Arg;
 
-	internal unsafe static void ConstructPerfAlert(nc* allocator, tagPERFALERTSTRUCT* _Ptr, tagPERFALERTSTRUCT* self)
+	internal unsafe static void ConstructPerfAlert(PerfAlertAllocator* allocator, tagPERFALERTSTRUCT* _Ptr, tagPERFALERTSTRUCT* self)
 	{
 		evb(_Ptr, self);
 	}
@@ -47,26 +47,26 @@ internal partial class Module1
 
 	internal unsafe static tagPERFALERTSTRUCT* MovePerfAlert(tagPERFALERTSTRUCT* _Arg) => _Arg;
 
-	internal unsafe static void ConstructPerfAlertMoved(nc* allocator, tagPERFALERTSTRUCT* _Ptr, tagPERFALERTSTRUCT* self)
+	internal unsafe static void ConstructPerfAlertMoved(PerfAlertAllocator* allocator, tagPERFALERTSTRUCT* _Ptr, tagPERFALERTSTRUCT* self)
 	{
 		bzg(_Ptr, self);
 	}
 
-	internal unsafe static js** ForwardNodeRef(js** _Val) => _Val;
+	internal unsafe static AlertTreeNode** ForwardNodeRef(AlertTreeNode** _Val) => _Val;
 
-	internal unsafe static void* UnwrapNodeRef(js** _It) => (void*)_It;
+	internal unsafe static void* UnwrapNodeRef(AlertTreeNode** _It) => (void*)_It;
 
-	internal unsafe static js** MoveNodeRef(js** _Arg) => _Arg;
+	internal unsafe static AlertTreeNode** MoveNodeRef(AlertTreeNode** _Arg) => _Arg;
 
-	internal unsafe static js* ExchangeNode(js** _Val, void** _New_val)
+	internal unsafe static AlertTreeNode* ExchangeNode(AlertTreeNode** _Val, void** _New_val)
 	{
 		// The old value is read before the new one is stored, so it can be returned.
 		nint previous = (int)(uint)(*(int*)_Val);
 		*(int*)_Val = (int)(uint)(*(int*)_New_val);
-		return (js*)previous;
+		return (AlertTreeNode*)previous;
 	}
 
-	internal unsafe static void FreeNodeHolder(oy* self)
+	internal unsafe static void FreeNodeHolder(AlertMapNodeHolder* self)
 	{
 		uint node = (uint)(*(int*)((uint)self + 4));
 		// A holder that was released or never filled holds 0, so nothing is deleted.
@@ -78,58 +78,58 @@ internal partial class Module1
 		}
 	}
 
-	internal unsafe static void AllocateNodeHolder(oy* self)
+	internal unsafe static void AllocateNodeHolder(AlertMapNodeHolder* self)
 	{
 		*(int*)((uint)self + 4) = 0;
-		int node = (int)cty(*(ia**)self, 1u);
+		int node = (int)cty(*(AlertMapNodeAllocator**)self, 1u);
 		*(int*)((uint)self + 4) = node;
 	}
 
-	internal unsafe static kc* ReleaseNodeHolder(oy* self)
+	internal unsafe static AlertMapNode* ReleaseNodeHolder(AlertMapNodeHolder* self)
 	{
 		int node = (int)(uint)(*(int*)((uint)self + 4));
 		*(int*)((uint)self + 4) = 0;
-		return (kc*)node;
+		return (AlertMapNode*)node;
 	}
 
-	internal unsafe static oy* InitNodeHolder(oy* self, ia* _Al_)
+	internal unsafe static AlertMapNodeHolder* InitNodeHolder(AlertMapNodeHolder* self, AlertMapNodeAllocator* _Al_)
 	{
 		*(int*)self = (int)(uint)_Al_;
 		*(int*)((uint)self + 4) = 0;
 		return self;
 	}
 
-	internal unsafe static void AllocateListNodeHolder(ov* self)
+	internal unsafe static void AllocateListNodeHolder(AlertListNodeHolder* self)
 	{
 		*(int*)((uint)self + 4) = 0;
-		int node = (int)dfr(*(ix**)self, 1u);
+		int node = (int)dfr(*(AlertListAllocator**)self, 1u);
 		*(int*)((uint)self + 4) = node;
 	}
 
-	internal unsafe static ov* InitListNodeHolder(ov* self, ix* _Al_)
+	internal unsafe static AlertListNodeHolder* InitListNodeHolder(AlertListNodeHolder* self, AlertListAllocator* _Al_)
 	{
 		*(int*)self = (int)(uint)_Al_;
 		*(int*)((uint)self + 4) = 0;
 		return self;
 	}
 
-	internal unsafe static void ConstructNodePointer(kc** _Obj, kc** self)
+	internal unsafe static void ConstructNodePointer(AlertMapNode** _Obj, AlertMapNode** self)
 	{
 		*(int*)_Obj = (int)(uint)(*(int*)self);
 	}
 
-	internal unsafe static void ConstructAlertEntry(ix* allocator, ms* _Ptr, my* self)
+	internal unsafe static void ConstructAlertEntry(AlertListAllocator* allocator, AlertEntry* _Ptr, AlertPair* self)
 	{
 		*(int*)_Ptr = (int)(uint)(*(int*)self);
 		eud((tagALERTSTRUCT*)((uint)_Ptr + 4), (tagALERTSTRUCT*)((uint)self + 4));
 	}
 
-	internal unsafe static void ConstructNodeRef(js** _Obj, js** self)
+	internal unsafe static void ConstructNodeRef(AlertTreeNode** _Obj, AlertTreeNode** self)
 	{
 		*(int*)_Obj = (int)(uint)(*(int*)self);
 	}
 
-	internal unsafe static js** ForwardNodeRefArg(js** _Arg) => _Arg;
+	internal unsafe static AlertTreeNode** ForwardNodeRefArg(AlertTreeNode** _Arg) => _Arg;
 
 	internal unsafe static tagALERTSTRUCT** ForwardAlertPointer(tagALERTSTRUCT** _Arg) => _Arg;
 
@@ -138,25 +138,25 @@ internal partial class Module1
 		*(int*)_Obj = (int)(uint)(*(int*)self);
 	}
 
-	internal unsafe static kc* ExchangeNodePointer(kc** _Val, void** _New_val)
+	internal unsafe static AlertMapNode* ExchangeNodePointer(AlertMapNode** _Val, void** _New_val)
 	{
 		nint previous = (int)(uint)(*(int*)_Val);
 		*(int*)_Val = (int)(uint)(*(int*)_New_val);
-		return (kc*)previous;
+		return (AlertMapNode*)previous;
 	}
 
-	internal unsafe static ms* InitAlertEntry(ms* self, my* _Right)
+	internal unsafe static AlertEntry* InitAlertEntry(AlertEntry* self, AlertPair* _Right)
 	{
 		*(int*)self = (int)(uint)(*(int*)_Right);
 		eud((tagALERTSTRUCT*)((uint)self + 4), (tagALERTSTRUCT*)((uint)_Right + 4));
 		return self;
 	}
 
-	internal unsafe static void* UnwrapConstIterator(oi* _It) => (void*)_It;
+	internal unsafe static void* UnwrapConstIterator(AlertConstIterator* _It) => (void*)_It;
 
-	internal unsafe static kc** ForwardNodePointer(kc** _Arg) => _Arg;
+	internal unsafe static AlertMapNode** ForwardNodePointer(AlertMapNode** _Arg) => _Arg;
 
-	internal unsafe static void* UnwrapAlertEntry(ms* _It) => (void*)_It;
+	internal unsafe static void* UnwrapAlertEntry(AlertEntry* _It) => (void*)_It;
 
 	internal unsafe static tagALERTSTRUCT** MoveAlertPointer(tagALERTSTRUCT** _Val) => _Val;
 
@@ -225,7 +225,7 @@ internal partial class Module1
 		return index;
 	}
 
-	internal unsafe static int AddString(CStringArray* self, ATL.br* newElement)
+	internal unsafe static int AddString(CStringArray* self, ATL.CString* newElement)
 	{
 		int index = *(int*)((uint)self + 8);
 		eox(self, index, newElement);
@@ -331,7 +331,7 @@ internal partial class Module1
 		return _Where;
 	}
 
-	internal unsafe static float GetMaxDiskBusyPercent(DISK_STAT_ITEM* self, kl* diskArray)
+	internal unsafe static float GetMaxDiskBusyPercent(DISK_STAT_ITEM* self, DiskArray* diskArray)
 	{
 		float maxPercent = 0f;
 		tagDISKSTRUCT* disk;
@@ -359,12 +359,12 @@ internal partial class Module1
 		return maxPercent;
 	}
 
-	internal unsafe static int GetDiskCount(kl* self)
+	internal unsafe static int GetDiskCount(DiskArray* self)
 	{
 		return *(int*)((uint)self + 8);
 	}
 
-	internal unsafe static tagDISKSTRUCT* GetDiskData(kl* self)
+	internal unsafe static tagDISKSTRUCT* GetDiskData(DiskArray* self)
 	{
 		return (tagDISKSTRUCT*)(*(int*)((uint)self + 4));
 	}
@@ -464,7 +464,7 @@ internal partial class Module1
 		return _Where;
 	}
 
-	internal unsafe static float GetMaxNicLoad(NIC_STAT_ITEM* self, kn* nicInfoArray)
+	internal unsafe static float GetMaxNicLoad(NIC_STAT_ITEM* self, NicArray* nicInfoArray)
 	{
 		float maxLoad = 0f;
 		float load;
@@ -493,12 +493,12 @@ internal partial class Module1
 		return maxLoad;
 	}
 
-	internal unsafe static int GetNicCount(kn* self)
+	internal unsafe static int GetNicCount(NicArray* self)
 	{
 		return *(int*)((uint)self + 8);
 	}
 
-	internal unsafe static tagNICSTRUCT* GetNicData(kn* self)
+	internal unsafe static tagNICSTRUCT* GetNicData(NicArray* self)
 	{
 		return (tagNICSTRUCT*)(*(int*)((uint)self + 4));
 	}
@@ -525,7 +525,7 @@ internal partial class Module1
 
 	internal unsafe static sbyte* GetExceptionMessage(LV_Exception* self)
 	{
-		ec* text = (ec*)((uint)self + 4);
+		StdString* text = (StdString*)((uint)self + 4);
 		sbyte* result = (sbyte*)text;
 		// Short-string layout: while the capacity at offset 20 is below 16, the characters sit
 		// inline at offset 0. From 16 up, offset 0 holds a pointer to heap storage.
@@ -538,7 +538,7 @@ internal partial class Module1
 
 	internal unsafe static sbyte* GetExceptionDetail(LV_Exception* self)
 	{
-		ec* text = (ec*)((uint)self + 28);
+		StdString* text = (StdString*)((uint)self + 28);
 		sbyte* result = (sbyte*)text;
 		if (16u <= (uint)(*(int*)((uint)text + 20)))
 		{
@@ -547,14 +547,14 @@ internal partial class Module1
 		return result;
 	}
 
-	internal unsafe static void DestroyStream(em* self)
+	internal unsafe static void DestroyStream(IoStream* self)
 	{
-		em* stream = (em*)((uint)self + 80);
+		IoStream* stream = (IoStream*)((uint)self + 80);
 		dot(stream);
-		eqa((fw*)stream);
+		eqa((IosBase*)stream);
 	}
 
-	internal unsafe static float GetAverageStat(PerformanceAlertChecker* pObj, ff* statQueue, uint statMinutes)
+	internal unsafe static float GetAverageStat(PerformanceAlertChecker* pObj, StatQueue* statQueue, uint statMinutes)
 	{
 		if (dnp(pObj, statQueue, statMinutes))
 		{
@@ -569,70 +569,70 @@ internal partial class Module1
 		return -1f;
 	}
 
-	internal unsafe static tj* InitStatIterator(tj* self)
+	internal unsafe static StatIterator* InitStatIterator(StatIterator* self)
 	{
 		*(int*)self = 0;
 		return self;
 	}
 
-	internal unsafe static STAT_ITEM* GetStatPointer(tj* self)
+	internal unsafe static STAT_ITEM* GetStatPointer(StatIterator* self)
 	{
 		return (STAT_ITEM*)(*(int*)self);
 	}
 
 	[return: MarshalAs(UnmanagedType.U1)]
-	internal unsafe static bool StatPositionsDiffer(th* self, th* _Right)
+	internal unsafe static bool StatPositionsDiffer(StatPosition* self, StatPosition* _Right)
 	{
 		return *(int*)self != *(int*)_Right;
 	}
 
-	internal unsafe static th* InitStatPosition(th* self)
+	internal unsafe static StatPosition* InitStatPosition(StatPosition* self)
 	{
 		*(int*)self = 0;
 		return self;
 	}
 
-	internal unsafe static STAT_ITEM* GetLastStat(ff* self)
+	internal unsafe static STAT_ITEM* GetLastStat(StatQueue* self)
 	{
 		// Steps back one 12-byte item from the end. Call this only on a non-empty queue.
 		return (STAT_ITEM*)(*(int*)((uint)self + 4) - 12);
 	}
 
-	internal unsafe static STAT_ITEM* GetFirstStat(ff* self)
+	internal unsafe static STAT_ITEM* GetFirstStat(StatQueue* self)
 	{
 		return (STAT_ITEM*)(*(int*)self);
 	}
 
-	internal unsafe static uint GetStatCount(ff* self)
+	internal unsafe static uint GetStatCount(StatQueue* self)
 	{
 		// The end and begin pointers are 12 bytes per item apart. Equal pointers give 0.
 		return (uint)((*(int*)((uint)self + 4) - *(int*)self) / 12);
 	}
 
 	[return: MarshalAs(UnmanagedType.U1)]
-	internal unsafe static bool IsStatQueueEmpty(ff* self)
+	internal unsafe static bool IsStatQueueEmpty(StatQueue* self)
 	{
 		return *(int*)self == *(int*)((uint)self + 4);
 	}
 
-	internal unsafe static tj* GetStatEnd(ff* self, tj* _Last)
+	internal unsafe static StatIterator* GetStatEnd(StatQueue* self, StatIterator* _Last)
 	{
 		*(int*)_Last = *(int*)((uint)self + 4);
 		return _Last;
 	}
 
-	internal unsafe static tj* GetStatBegin(ff* self, tj* _First)
+	internal unsafe static StatIterator* GetStatBegin(StatQueue* self, StatIterator* _First)
 	{
 		*(int*)_First = *(int*)self;
 		return _First;
 	}
 
-	internal unsafe static void PushStat(ff* self, STAT_ITEM* _Val)
+	internal unsafe static void PushStat(StatQueue* self, STAT_ITEM* _Val)
 	{
 		doh(self, _Val);
 	}
 
-	internal unsafe static ff* InitStatQueue(ff* self)
+	internal unsafe static StatQueue* InitStatQueue(StatQueue* self)
 	{
 		*(int*)self = 0;
 		*(int*)((uint)self + 4) = 0;
@@ -640,11 +640,11 @@ internal partial class Module1
 		return self;
 	}
 
-	internal unsafe static int PutBackChar(fn* self, int _Meta)
+	internal unsafe static int PutBackChar(FileBuffer* self, int _Meta)
 	{
-		sbyte* next = eqo((ge*)self);
+		sbyte* next = eqo((StreamBuffer*)self);
 		// Put-back needs a current position that lies past the start of the get area.
-		if (next != null && (uint)next > (uint)eqp((ge*)self))
+		if (next != null && (uint)next > (uint)eqp((StreamBuffer*)self))
 		{
 			bool matches;
 			if (-1 != _Meta)
@@ -661,10 +661,10 @@ internal partial class Module1
 			// 60 is clear, it is written even on a mismatch.
 			if (matches || ((*(int*)((uint)self + 60) & 2) == 0))
 			{
-				eql((ge*)self, -1);
+				eql((StreamBuffer*)self, -1);
 				if (-1 != _Meta)
 				{
-					*eqo((ge*)self) = (sbyte)_Meta;
+					*eqo((StreamBuffer*)self) = (sbyte)_Meta;
 				}
 				// A successful put-back of end-of-file returns 0, so success is never mistaken for
 				// failure (-1).
@@ -674,7 +674,7 @@ internal partial class Module1
 		return -1;
 	}
 
-	internal unsafe static sbyte* GetStringData(ec* self)
+	internal unsafe static sbyte* GetStringData(StdString* self)
 	{
 		sbyte* result = (sbyte*)self;
 		if (16u <= (uint)(*(int*)((uint)self + 20)))
@@ -684,20 +684,20 @@ internal partial class Module1
 		return result;
 	}
 
-	internal unsafe static tj* InitStatIterator(tj* self, STAT_ITEM* A_0, _Container_base0* A_1)
+	internal unsafe static StatIterator* InitStatIterator(StatIterator* self, STAT_ITEM* A_0, _Container_base0* A_1)
 	{
 		*(int*)self = (int)A_0;
 		return self;
 	}
 
-	internal unsafe static tk* InitMapIterator(tk* self)
+	internal unsafe static AlertMapIterator* InitMapIterator(AlertMapIterator* self)
 	{
 		*(int*)self = 0;
 		return self;
 	}
 
 	[return: MarshalAs(UnmanagedType.U1)]
-	internal unsafe static bool IsSentryOk(fu.sentry* self)
+	internal unsafe static bool IsSentryOk(BasicStream.sentry* self)
 	{
 		return *(sbyte*)((uint)self + 4) != 0;
 	}
@@ -707,74 +707,74 @@ internal partial class Module1
 		return self;
 	}
 
-	internal unsafe static long GetStreamOffset(fo* self)
+	internal unsafe static long GetStreamOffset(StreamPosition* self)
 	{
 		// The stream position is the sum of the two 64-bit fields.
 		return *(long*)((uint)self + 8) + *(long*)self;
 	}
 
 	[return: MarshalAs(UnmanagedType.U1)]
-	internal unsafe static bool MapIteratorsEqual(tk* self, tk* _Right)
+	internal unsafe static bool MapIteratorsEqual(AlertMapIterator* self, AlertMapIterator* _Right)
 	{
 		return *(int*)self == *(int*)_Right;
 	}
 
-	internal unsafe static oe* GetMapValue(tk* self)
+	internal unsafe static AlertMapValue* GetMapValue(AlertMapIterator* self)
 	{
 		// The mapped value is stored 16 bytes into the tree node.
-		return (oe*)(*(int*)self + 16);
+		return (AlertMapValue*)(*(int*)self + 16);
 	}
 
-	internal unsafe static tl* InitListIterator(tl* self)
+	internal unsafe static AlertListIterator* InitListIterator(AlertListIterator* self)
 	{
 		*(int*)self = 0;
 		return self;
 	}
 
 	[return: MarshalAs(UnmanagedType.U1)]
-	internal unsafe static bool StatPositionsEqual(th* self, th* _Right)
+	internal unsafe static bool StatPositionsEqual(StatPosition* self, StatPosition* _Right)
 	{
 		return *(int*)self == *(int*)_Right;
 	}
 
-	internal unsafe static th* AdvanceStatPosition(th* self)
+	internal unsafe static StatPosition* AdvanceStatPosition(StatPosition* self)
 	{
 		*(int*)self = *(int*)self + 12;
 		return self;
 	}
 
-	internal unsafe static th* InitStatPosition(th* self, STAT_ITEM* _Parg, _Container_base0* _Pvector)
+	internal unsafe static StatPosition* InitStatPosition(StatPosition* self, STAT_ITEM* _Parg, _Container_base0* _Pvector)
 	{
 		*(int*)self = (int)_Parg;
 		return self;
 	}
 
-	internal unsafe static tn* GetStatAllocator(ff* self)
+	internal unsafe static StatAllocator* GetStatAllocator(StatQueue* self)
 	{
-		return (tn*)self;
+		return (StatAllocator*)self;
 	}
 
-	internal unsafe static void OrphanStats(ff* self, STAT_ITEM* _Last, STAT_ITEM* _Ptr)
-	{
-	}
-
-	internal unsafe static void DestroyStatRange(ff* self, STAT_ITEM* _First, STAT_ITEM* _Last)
+	internal unsafe static void OrphanStats(StatQueue* self, STAT_ITEM* _Last, STAT_ITEM* _Ptr)
 	{
 	}
 
-	internal unsafe static tk* FindMapEntry(hp* self, tk* n, uint* _Keyval)
+	internal unsafe static void DestroyStatRange(StatQueue* self, STAT_ITEM* _First, STAT_ITEM* _Last)
+	{
+	}
+
+	internal unsafe static AlertMapIterator* FindMapEntry(AlertMap* self, AlertMapIterator* n, uint* _Keyval)
 	{
 		*(int*)n = (int)drb(self, _Keyval);
 		return n;
 	}
 
-	internal unsafe static tk* GetMapBegin(hp* self, tk* n)
+	internal unsafe static AlertMapIterator* GetMapBegin(AlertMap* self, AlertMapIterator* n)
 	{
 		*(int*)n = *(int*)self;
 		return n;
 	}
 
-	internal unsafe static ec* AssignString(ec* self, sbyte* _Ptr)
+	internal unsafe static StdString* AssignString(StdString* self, sbyte* _Ptr)
 	{
 		sbyte* end = _Ptr;
 		// An empty string skips the scan and gives length 0. The terminator is not counted.
@@ -790,7 +790,7 @@ internal partial class Module1
 		return dps(self, _Ptr, size);
 	}
 
-	internal unsafe static sbyte* GetBufferData(hh* self)
+	internal unsafe static sbyte* GetBufferData(StringStorage* self)
 	{
 		sbyte* result = (sbyte*)self;
 		if (16u <= (uint)(*(int*)((uint)self + 20)))
@@ -847,40 +847,40 @@ internal partial class Module1
 		return (uint)(int)((uint)end - (uint)_First);
 	}
 
-	internal unsafe static tk* InitMapIterator(tk* self, jq* A_0, it* A_1)
+	internal unsafe static AlertMapIterator* InitMapIterator(AlertMapIterator* self, AlertNode* A_0, AlertList* A_1)
 	{
 		*(int*)self = (int)A_0;
 		return self;
 	}
 
-	internal unsafe static oe* ForwardMapValue(oe* _Val)
+	internal unsafe static AlertMapValue* ForwardMapValue(AlertMapValue* _Val)
 	{
 		return _Val;
 	}
 
-	internal unsafe static oe* GetMapValueRef(tk* self)
+	internal unsafe static AlertMapValue* GetMapValueRef(AlertMapIterator* self)
 	{
-		return (oe*)(*(int*)self + 16);
+		return (AlertMapValue*)(*(int*)self + 16);
 	}
 
-	internal unsafe static tl* InitListIterator(tl* self, jq* _Pnode, it* _Plist)
+	internal unsafe static AlertListIterator* InitListIterator(AlertListIterator* self, AlertNode* _Pnode, AlertList* _Plist)
 	{
 		*(int*)self = (int)_Pnode;
 		return self;
 	}
 
-	internal unsafe static void VerifyStatPositions(th* self, th* _Right)
+	internal unsafe static void VerifyStatPositions(StatPosition* self, StatPosition* _Right)
 	{
 	}
 
-	internal unsafe static tn* GetStatStorageAllocator(tp* self)
+	internal unsafe static StatAllocator* GetStatStorageAllocator(StatStorage* self)
 	{
-		return (tn*)self;
+		return (StatAllocator*)self;
 	}
 
-	internal unsafe static it* GetListBase(hp* self)
+	internal unsafe static AlertList* GetListBase(AlertMap* self)
 	{
-		return (it*)self;
+		return (AlertList*)self;
 	}
 
 	internal static int TranslateOpenMode(int _Mode)
@@ -903,7 +903,7 @@ internal partial class Module1
 		return flags;
 	}
 
-	internal unsafe static ie* ForwardStreamState(ie* self)
+	internal unsafe static StreamState* ForwardStreamState(StreamState* self)
 	{
 		return self;
 	}
@@ -914,7 +914,7 @@ internal partial class Module1
 		return _First1;
 	}
 
-	internal unsafe static tq* ForwardStatStorage(tq* self)
+	internal unsafe static StatVectorData* ForwardStatStorage(StatVectorData* self)
 	{
 		return self;
 	}
@@ -934,7 +934,7 @@ internal partial class Module1
 		return _Ptr;
 	}
 
-	internal unsafe static tp* InitStatStorage(tp* self, _Zero_then_variadic_args_t A_0)
+	internal unsafe static StatStorage* InitStatStorage(StatStorage* self, _Zero_then_variadic_args_t A_0)
 	{
 		*(int*)self = 0;
 		*(int*)((uint)self + 4) = 0;
@@ -942,7 +942,7 @@ internal partial class Module1
 		return self;
 	}
 
-	internal unsafe static ts* ConstructSizePair(ts* self, uint* _Val1, ff** _Val2)
+	internal unsafe static StatSizePair* ConstructSizePair(StatSizePair* self, uint* _Val1, StatQueue** _Val2)
 	{
 		*(int*)self = *(int*)_Val1;
 		*(int*)((uint)self + 4) = *(int*)_Val2;
@@ -964,7 +964,7 @@ internal partial class Module1
 		return result;
 	}
 
-	internal unsafe static fn* ForwardFileBuffer(fn* _Val)
+	internal unsafe static FileBuffer* ForwardFileBuffer(FileBuffer* _Val)
 	{
 		return _Val;
 	}
@@ -974,21 +974,21 @@ internal partial class Module1
 		return _Val;
 	}
 
-	internal unsafe static void DestroyStats(STAT_ITEM* _First, STAT_ITEM* _Last, tn* _Al)
+	internal unsafe static void DestroyStats(STAT_ITEM* _First, STAT_ITEM* _Last, StatAllocator* _Al)
 	{
 	}
 
-	internal unsafe static oe* MoveMapValue(oe* self)
+	internal unsafe static AlertMapValue* MoveMapValue(AlertMapValue* self)
 	{
 		return self;
 	}
 
-	internal unsafe static it* ForwardList(it* _Val)
+	internal unsafe static AlertList* ForwardList(AlertList* _Val)
 	{
 		return _Val;
 	}
 
-	internal unsafe static tq* InitStatVector(tq* self)
+	internal unsafe static StatVectorData* InitStatVector(StatVectorData* self)
 	{
 		*(int*)self = 0;
 		*(int*)((uint)self + 4) = 0;
@@ -996,7 +996,7 @@ internal partial class Module1
 		return self;
 	}
 
-	internal unsafe static uint CalculateGrowth(ff* self, uint _Newsize)
+	internal unsafe static uint CalculateGrowth(StatQueue* self, uint _Newsize)
 	{
 		uint capacity = (uint)((*(int*)((uint)self + 8) - *(int*)self) / 12);
 		uint half = capacity >> 1;
@@ -1019,22 +1019,22 @@ internal partial class Module1
 		return growth;
 	}
 
-	internal unsafe static void MoveStatsInto(ff* self, STAT_ITEM* _First, STAT_ITEM* _Last, STAT_ITEM* _Dest)
+	internal unsafe static void MoveStatsInto(StatQueue* self, STAT_ITEM* _First, STAT_ITEM* _Last, STAT_ITEM* _Dest)
 	{
-		dsf(_First, _Last, _Dest, (tn*)self);
+		dsf(_First, _Last, _Dest, (StatAllocator*)self);
 	}
 
-	internal unsafe static STAT_ITEM* MoveStats(ff* self, STAT_ITEM* _First, STAT_ITEM* _Last, STAT_ITEM* _Dest)
+	internal unsafe static STAT_ITEM* MoveStats(StatQueue* self, STAT_ITEM* _First, STAT_ITEM* _Last, STAT_ITEM* _Dest)
 	{
-		return dsf(_First, _Last, _Dest, (tn*)self);
+		return dsf(_First, _Last, _Dest, (StatAllocator*)self);
 	}
 
-	internal unsafe static uint MaxStatCount(ff* self)
+	internal unsafe static uint MaxStatCount(StatQueue* self)
 	{
 		return 357913941u;
 	}
 
-	internal unsafe static STAT_ITEM* AllocateStats(tn* self, uint _Count)
+	internal unsafe static STAT_ITEM* AllocateStats(StatAllocator* self, uint _Count)
 	{
 		// Larger counts go to bwa before the multiply, because count * 12 would wrap in 32 bits.
 		if (_Count > 357913941)

@@ -62,7 +62,7 @@ internal partial class Module1
 		*element = (int)copy;
 	}
 
-	internal unsafe static void eox(CStringArray* self, int nIndex, ATL.br* newElement)
+	internal unsafe static void eox(CStringArray* self, int nIndex, ATL.CString* newElement)
 	{
 		eox(self, nIndex, (sbyte*)(*(int*)newElement));
 	}

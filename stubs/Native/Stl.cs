@@ -7,7 +7,7 @@ internal partial class Module1
 {
 	// vector<STAT_ITEM>::push_back: grows through the code's own CalculateGrowth, AllocateStats and
 	// MoveStats, then frees the old block.
-	internal unsafe static void doh(ff* self, STAT_ITEM* _Val)
+	internal unsafe static void doh(StatQueue* self, STAT_ITEM* _Val)
 	{
 		uint last = (uint)(*(int*)((uint)self + 4));
 		if (last != (uint)(*(int*)((uint)self + 8)))
@@ -22,7 +22,7 @@ internal partial class Module1
 			bwa();
 		}
 		uint capacity = CalculateGrowth(self, count + 1);
-		STAT_ITEM* block = AllocateStats((tn*)self, capacity);
+		STAT_ITEM* block = AllocateStats((StatAllocator*)self, capacity);
 		*(STAT_ITEM*)((uint)block + count * 12) = *_Val;
 		STAT_ITEM* first = (STAT_ITEM*)(*(int*)self);
 		MoveStats(self, first, (STAT_ITEM*)last, block);
@@ -32,7 +32,7 @@ internal partial class Module1
 		*(int*)((uint)self + 8) = (int)((uint)block + capacity * 12);
 	}
 
-	internal unsafe static STAT_ITEM* dsf(STAT_ITEM* _First, STAT_ITEM* _Last, STAT_ITEM* _Dest, tn* _Al)
+	internal unsafe static STAT_ITEM* dsf(STAT_ITEM* _First, STAT_ITEM* _Last, STAT_ITEM* _Dest, StatAllocator* _Al)
 	{
 		return drw(_First, _Last, _Dest);
 	}
@@ -49,19 +49,19 @@ internal partial class Module1
 		throw new InvalidOperationException("vector<T> too long");
 	}
 
-	internal unsafe static kc* cty(ia* _Al, uint _Count)
+	internal unsafe static AlertMapNode* cty(AlertMapNodeAllocator* _Al, uint _Count)
 	{
-		return (kc*)@new(_Count * 44);
+		return (AlertMapNode*)@new(_Count * 44);
 	}
 
-	internal unsafe static jq* dfr(ix* _Al, uint _Count)
+	internal unsafe static AlertNode* dfr(AlertListAllocator* _Al, uint _Count)
 	{
-		return (jq*)@new(_Count * 12);
+		return (AlertNode*)@new(_Count * 12);
 	}
 
 	// map find: walks the tree from the root (the head's parent) for the lowest node whose key is not
 	// below the key; gives the head when that node's key differs or there is none.
-	internal unsafe static kc* drb(hp* self, uint* _Keyval)
+	internal unsafe static AlertMapNode* drb(AlertMap* self, uint* _Keyval)
 	{
 		uint head = (uint)(*(int*)self);
 		uint found = head;
@@ -81,12 +81,12 @@ internal partial class Module1
 		{
 			found = head;
 		}
-		return (kc*)found;
+		return (AlertMapNode*)found;
 	}
 
 	// string::assign(ptr, count): past the capacity the chars move to a new heap buffer (of at least
 	// half as much again) and the old heap buffer is freed.
-	internal unsafe static ec* dps(ec* self, sbyte* _Ptr, uint _Count)
+	internal unsafe static StdString* dps(StdString* self, sbyte* _Ptr, uint _Count)
 	{
 		uint capacity = (uint)(*(int*)((uint)self + 20));
 		if (_Count > capacity)
@@ -110,28 +110,28 @@ internal partial class Module1
 		return self;
 	}
 
-	internal unsafe static sbyte* eqo(ge* self)
+	internal unsafe static sbyte* eqo(StreamBuffer* self)
 	{
 		return (sbyte*)(*(int*)((uint)self + 8));
 	}
 
-	internal unsafe static sbyte* eqp(ge* self)
+	internal unsafe static sbyte* eqp(StreamBuffer* self)
 	{
 		return (sbyte*)(*(int*)((uint)self + 4));
 	}
 
-	internal unsafe static void eql(ge* self, int _Off)
+	internal unsafe static void eql(StreamBuffer* self, int _Off)
 	{
 		*(int*)((uint)self + 8) += _Off;
 	}
 
 	// basic_ios owns nothing of its own.
-	internal unsafe static void dot(em* self)
+	internal unsafe static void dot(IoStream* self)
 	{
 	}
 
 	// ios_base frees its locale block.
-	internal unsafe static void eqa(fw* self)
+	internal unsafe static void eqa(IosBase* self)
 	{
 		delete((void*)(*(int*)((uint)self + 4)));
 		*(int*)((uint)self + 4) = 0;

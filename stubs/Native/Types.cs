@@ -14,7 +14,7 @@ namespace ATL
     [StructLayout(LayoutKind.Sequential, Size = 8)] [NativeCppClass] internal struct CTime { }
     [StructLayout(LayoutKind.Sequential, Size = 8)] [NativeCppClass] internal struct CTimeSpan { }
     // CString: one pointer to its chars.
-    [StructLayout(LayoutKind.Sequential, Size = 4)] [NativeCppClass] internal struct br { }
+    [StructLayout(LayoutKind.Sequential, Size = 4)] [NativeCppClass] internal struct CString { }
 }
 
 namespace aa { [StructLayout(LayoutKind.Sequential, Size = 1)] [NativeCppClass] internal struct __clr_placement_new_t { } }
@@ -25,55 +25,55 @@ namespace m { [StructLayout(LayoutKind.Sequential, Size = 1)] [NativeCppClass] i
 namespace u { [StructLayout(LayoutKind.Sequential, Size = 1)] [NativeCppClass] internal struct __clr_placement_new_t { } }
 
 // vector<STAT_ITEM> (first, last, end at 0, 4, 8), its storage, allocator, iterators and a (size, vector*) pair.
-[StructLayout(LayoutKind.Sequential, Size = 12)] [NativeCppClass] internal struct ff { }
-[StructLayout(LayoutKind.Sequential, Size = 12)] [NativeCppClass] internal struct tq { }
-[StructLayout(LayoutKind.Sequential, Size = 12)] [NativeCppClass] internal struct tp { }
-[StructLayout(LayoutKind.Sequential, Size = 1)] [NativeCppClass] internal struct tn { }
-[StructLayout(LayoutKind.Sequential, Size = 4)] [NativeCppClass] internal struct th { }
-[StructLayout(LayoutKind.Sequential, Size = 4)] [NativeCppClass] internal struct tj { }
-[StructLayout(LayoutKind.Sequential, Size = 8)] [NativeCppClass] internal struct ts { }
+[StructLayout(LayoutKind.Sequential, Size = 12)] [NativeCppClass] internal struct StatQueue { }
+[StructLayout(LayoutKind.Sequential, Size = 12)] [NativeCppClass] internal struct StatVectorData { }
+[StructLayout(LayoutKind.Sequential, Size = 12)] [NativeCppClass] internal struct StatStorage { }
+[StructLayout(LayoutKind.Sequential, Size = 1)] [NativeCppClass] internal struct StatAllocator { }
+[StructLayout(LayoutKind.Sequential, Size = 4)] [NativeCppClass] internal struct StatPosition { }
+[StructLayout(LayoutKind.Sequential, Size = 4)] [NativeCppClass] internal struct StatIterator { }
+[StructLayout(LayoutKind.Sequential, Size = 8)] [NativeCppClass] internal struct StatSizePair { }
 
 // map<uint, tagALERTSTRUCT> and list<tagALERTSTRUCT*>: the containers (head node, size), nodes, allocators,
 // iterators, node holders (allocator, node) and pairs (key at 0, record at 4).
-[StructLayout(LayoutKind.Sequential, Size = 8)] [NativeCppClass] internal struct hp { }
-[StructLayout(LayoutKind.Sequential, Size = 8)] [NativeCppClass] internal struct it { }
-[StructLayout(LayoutKind.Sequential, Size = 8)] [NativeCppClass] internal struct jr { }
+[StructLayout(LayoutKind.Sequential, Size = 8)] [NativeCppClass] internal struct AlertMap { }
+[StructLayout(LayoutKind.Sequential, Size = 8)] [NativeCppClass] internal struct AlertList { }
+[StructLayout(LayoutKind.Sequential, Size = 8)] [NativeCppClass] internal struct AlertListAlloc { }
 // A map node: left 0, parent 4, right 8, colour 12, is-nil 13, pair 16.
-[StructLayout(LayoutKind.Sequential, Size = 44)] [NativeCppClass] internal struct kc { }
-[StructLayout(LayoutKind.Sequential, Size = 44)] [NativeCppClass] internal struct js { }
-[StructLayout(LayoutKind.Sequential, Size = 44)] [NativeCppClass] internal struct jq { }
-[StructLayout(LayoutKind.Sequential, Size = 1)] [NativeCppClass] internal struct ia { }
-[StructLayout(LayoutKind.Sequential, Size = 1)] [NativeCppClass] internal struct ix { }
-[StructLayout(LayoutKind.Sequential, Size = 1)] [NativeCppClass] internal struct nc { }
-[StructLayout(LayoutKind.Sequential, Size = 4)] [NativeCppClass] internal struct tk { }
-[StructLayout(LayoutKind.Sequential, Size = 4)] [NativeCppClass] internal struct tl { }
-[StructLayout(LayoutKind.Sequential, Size = 4)] [NativeCppClass] internal struct mx { }
-[StructLayout(LayoutKind.Sequential, Size = 4)] [NativeCppClass] internal struct oi { }
-[StructLayout(LayoutKind.Sequential, Size = 8)] [NativeCppClass] internal struct os { }
-[StructLayout(LayoutKind.Sequential, Size = 8)] [NativeCppClass] internal struct oy { }
-[StructLayout(LayoutKind.Sequential, Size = 8)] [NativeCppClass] internal struct ov { }
-[StructLayout(LayoutKind.Sequential, Size = 28)] [NativeCppClass] internal struct oe { }
-[StructLayout(LayoutKind.Sequential, Size = 28)] [NativeCppClass] internal struct ms { }
-[StructLayout(LayoutKind.Sequential, Size = 28)] [NativeCppClass] internal struct my { }
+[StructLayout(LayoutKind.Sequential, Size = 44)] [NativeCppClass] internal struct AlertMapNode { }
+[StructLayout(LayoutKind.Sequential, Size = 44)] [NativeCppClass] internal struct AlertTreeNode { }
+[StructLayout(LayoutKind.Sequential, Size = 44)] [NativeCppClass] internal struct AlertNode { }
+[StructLayout(LayoutKind.Sequential, Size = 1)] [NativeCppClass] internal struct AlertMapNodeAllocator { }
+[StructLayout(LayoutKind.Sequential, Size = 1)] [NativeCppClass] internal struct AlertListAllocator { }
+[StructLayout(LayoutKind.Sequential, Size = 1)] [NativeCppClass] internal struct PerfAlertAllocator { }
+[StructLayout(LayoutKind.Sequential, Size = 4)] [NativeCppClass] internal struct AlertMapIterator { }
+[StructLayout(LayoutKind.Sequential, Size = 4)] [NativeCppClass] internal struct AlertListIterator { }
+[StructLayout(LayoutKind.Sequential, Size = 4)] [NativeCppClass] internal struct AlertTreeIterator { }
+[StructLayout(LayoutKind.Sequential, Size = 4)] [NativeCppClass] internal struct AlertConstIterator { }
+[StructLayout(LayoutKind.Sequential, Size = 8)] [NativeCppClass] internal struct AlertInsertResult { }
+[StructLayout(LayoutKind.Sequential, Size = 8)] [NativeCppClass] internal struct AlertMapNodeHolder { }
+[StructLayout(LayoutKind.Sequential, Size = 8)] [NativeCppClass] internal struct AlertListNodeHolder { }
+[StructLayout(LayoutKind.Sequential, Size = 28)] [NativeCppClass] internal struct AlertMapValue { }
+[StructLayout(LayoutKind.Sequential, Size = 28)] [NativeCppClass] internal struct AlertEntry { }
+[StructLayout(LayoutKind.Sequential, Size = 28)] [NativeCppClass] internal struct AlertPair { }
 
 // std::string: chars inline at 0 while the capacity at 20 is below 16, else a heap pointer; size at 16.
-[StructLayout(LayoutKind.Sequential, Size = 24)] [NativeCppClass] internal struct ec { }
-[StructLayout(LayoutKind.Sequential, Size = 24)] [NativeCppClass] internal struct hh { }
+[StructLayout(LayoutKind.Sequential, Size = 24)] [NativeCppClass] internal struct StdString { }
+[StructLayout(LayoutKind.Sequential, Size = 24)] [NativeCppClass] internal struct StringStorage { }
 
 // Streams: streambuf (eback 4, gptr 8, egptr 12), filebuf (mode word 60), ios_base (locale block 4),
 // a stream (its ios part at 80), fpos (two 64-bit offsets), the sentry (ok flag at 4) and iostate.
-[StructLayout(LayoutKind.Sequential, Size = 60)] [NativeCppClass] internal struct ge { }
-[StructLayout(LayoutKind.Sequential, Size = 64)] [NativeCppClass] internal struct fn { }
-[StructLayout(LayoutKind.Sequential, Size = 8)] [NativeCppClass] internal struct fw { }
-[StructLayout(LayoutKind.Sequential, Size = 88)] [NativeCppClass] internal struct em { }
-[StructLayout(LayoutKind.Sequential, Size = 16)] [NativeCppClass] internal struct fo { }
+[StructLayout(LayoutKind.Sequential, Size = 60)] [NativeCppClass] internal struct StreamBuffer { }
+[StructLayout(LayoutKind.Sequential, Size = 64)] [NativeCppClass] internal struct FileBuffer { }
+[StructLayout(LayoutKind.Sequential, Size = 8)] [NativeCppClass] internal struct IosBase { }
+[StructLayout(LayoutKind.Sequential, Size = 88)] [NativeCppClass] internal struct IoStream { }
+[StructLayout(LayoutKind.Sequential, Size = 16)] [NativeCppClass] internal struct StreamPosition { }
 [StructLayout(LayoutKind.Sequential, Size = 1)]
 [NativeCppClass]
-internal struct fu
+internal struct BasicStream
 {
     [StructLayout(LayoutKind.Sequential, Size = 8)] [NativeCppClass] internal struct sentry { }
 }
-[StructLayout(LayoutKind.Sequential, Size = 4)] [NativeCppClass] internal struct ie { }
+[StructLayout(LayoutKind.Sequential, Size = 4)] [NativeCppClass] internal struct StreamState { }
 
 // MFC: arrays (data 4, size 8, capacity 12, grow-by 16), the archive (mode 24, buffer current 28 and
 // end 32), the app (restart flags at 172) and the message map (base-map function, entries).
@@ -81,7 +81,7 @@ internal struct fu
 [StructLayout(LayoutKind.Sequential, Size = 1)] [NativeCppClass] internal struct CDumpContext { }
 [StructLayout(LayoutKind.Sequential, Size = 36)] [NativeCppClass] internal struct CArchive { }
 [StructLayout(LayoutKind.Sequential, Size = 20)] [NativeCppClass] internal struct CStringArray { }
-[StructLayout(LayoutKind.Sequential, Size = 20)] [NativeCppClass] internal struct kl { }
-[StructLayout(LayoutKind.Sequential, Size = 20)] [NativeCppClass] internal struct kn { }
+[StructLayout(LayoutKind.Sequential, Size = 20)] [NativeCppClass] internal struct DiskArray { }
+[StructLayout(LayoutKind.Sequential, Size = 20)] [NativeCppClass] internal struct NicArray { }
 [StructLayout(LayoutKind.Sequential, Size = 176)] [NativeCppClass] internal struct CWinApp { }
 [StructLayout(LayoutKind.Sequential, Size = 8)] [NativeCppClass] internal struct AFX_MSGMAP { }
