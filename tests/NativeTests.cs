@@ -228,7 +228,7 @@ public unsafe class NativeTests
         Assert.True(block == Module1.@new(40));
         Assert.True(block == Module1.@new(64, block));
         Assert.True(block == Module1.@new(64, block, new aa.__clr_placement_new_t()));
-        Assert.InRange((ulong)Module1.cze(1 << 20), 1ul, 0x7FFFFFFFul);
+        Assert.InRange((ulong)Module1.AllocateAligned(1 << 20), 1ul, 0x7FFFFFFFul);
     }
 
     [Fact]

@@ -13,7 +13,7 @@ namespace WifiManNew64
         [SpecialName]
         public static unsafe void Destruct(tagWMIACCOUNT* account)
         {
-            Module1.ox(account);
+            Module1.DestroyAccount(account);
         }
     }
 }

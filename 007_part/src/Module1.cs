@@ -30,7 +30,7 @@ internal partial class Module1
 
 	internal unsafe static void ConstructPerfAlert(PerfAlertAllocator* allocator, tagPERFALERTSTRUCT* _Ptr, tagPERFALERTSTRUCT* self)
 	{
-		evb(_Ptr, self);
+		AssignPerfAlert(_Ptr, self);
 	}
 
 	internal unsafe static tagALERTSTRUCT** CopyAlertPointers(tagALERTSTRUCT** _First, tagALERTSTRUCT** _Last, tagALERTSTRUCT** _Dest)
@@ -49,7 +49,7 @@ internal partial class Module1
 
 	internal unsafe static void ConstructPerfAlertMoved(PerfAlertAllocator* allocator, tagPERFALERTSTRUCT* _Ptr, tagPERFALERTSTRUCT* self)
 	{
-		bzg(_Ptr, self);
+		MoveAssignPerfAlert(_Ptr, self);
 	}
 
 	internal unsafe static AlertTreeNode** ForwardNodeRef(AlertTreeNode** _Val) => _Val;
@@ -81,7 +81,7 @@ internal partial class Module1
 	internal unsafe static void AllocateNodeHolder(AlertMapNodeHolder* self)
 	{
 		*(int*)((uint)self + 4) = 0;
-		int node = (int)cty(*(AlertMapNodeAllocator**)self, 1u);
+		int node = (int)AllocateMapNodes(*(AlertMapNodeAllocator**)self, 1u);
 		*(int*)((uint)self + 4) = node;
 	}
 
@@ -102,7 +102,7 @@ internal partial class Module1
 	internal unsafe static void AllocateListNodeHolder(AlertListNodeHolder* self)
 	{
 		*(int*)((uint)self + 4) = 0;
-		int node = (int)dfr(*(AlertListAllocator**)self, 1u);
+		int node = (int)AllocateListNodes(*(AlertListAllocator**)self, 1u);
 		*(int*)((uint)self + 4) = node;
 	}
 
@@ -121,7 +121,7 @@ internal partial class Module1
 	internal unsafe static void ConstructAlertEntry(AlertListAllocator* allocator, AlertEntry* _Ptr, AlertPair* self)
 	{
 		*(int*)_Ptr = (int)(uint)(*(int*)self);
-		eud((tagALERTSTRUCT*)((uint)_Ptr + 4), (tagALERTSTRUCT*)((uint)self + 4));
+		AssignAlert((tagALERTSTRUCT*)((uint)_Ptr + 4), (tagALERTSTRUCT*)((uint)self + 4));
 	}
 
 	internal unsafe static void ConstructNodeRef(AlertTreeNode** _Obj, AlertTreeNode** self)
@@ -148,7 +148,7 @@ internal partial class Module1
 	internal unsafe static AlertEntry* InitAlertEntry(AlertEntry* self, AlertPair* _Right)
 	{
 		*(int*)self = (int)(uint)(*(int*)_Right);
-		eud((tagALERTSTRUCT*)((uint)self + 4), (tagALERTSTRUCT*)((uint)_Right + 4));
+		AssignAlert((tagALERTSTRUCT*)((uint)self + 4), (tagALERTSTRUCT*)((uint)_Right + 4));
 		return self;
 	}
 
@@ -176,7 +176,7 @@ internal partial class Module1
 	{
 		// A short read raises CArchiveException cause 3, end of file, so callers never see a
 		// partly filled buffer.
-		if (eos(self, lpBuf, nCount) != nCount)
+		if (Read(self, lpBuf, nCount) != nCount)
 		{
 			AfxThrowArchiveException(3, null);
 		}
@@ -186,7 +186,7 @@ internal partial class Module1
 	{
 		// CRT error codes: 0 and 80 (STRUNCATE) pass, 12 (ENOMEM) is a memory failure, and all
 		// others are invalid arguments.
-		switch (dji(_S1, _S1max, _S2, _N))
+		switch (memcpy_s(_S1, _S1max, _S2, _N))
 		{
 		default:
 			AfxThrowInvalidArgException();
@@ -221,14 +221,14 @@ internal partial class Module1
 		// Appends at the current size held at offset 8, so the returned index is that of the new
 		// element.
 		int index = *(int*)((uint)self + 8);
-		eox(self, index, newElement);
+		SetAtGrow(self, index, newElement);
 		return index;
 	}
 
 	internal unsafe static int AddString(CStringArray* self, ATL.CString* newElement)
 	{
 		int index = *(int*)((uint)self + 8);
-		eox(self, index, newElement);
+		SetAtGrow(self, index, newElement);
 		return index;
 	}
 
@@ -293,7 +293,7 @@ internal partial class Module1
 	internal unsafe static void RemoveAllStrings(CStringArray* self)
 	{
 		// Index 0 with count -1 removes every element.
-		epg(self, 0, -1);
+		SetSize(self, 0, -1);
 	}
 
 	internal unsafe static ATL.CTime* InitTime(ATL.CTime* self)
@@ -389,12 +389,12 @@ internal partial class Module1
 
 	internal unsafe static AFX_MSGMAP* GetMessageMap(CLV_PerformanceModuleApp* self)
 	{
-		return dky();
+		return GetThisMessageMap();
 	}
 
 	internal unsafe static void DestroyApp(CLV_PerformanceModuleApp* self)
 	{
-		ept((CWinApp*)self);
+		DestroyWinApp((CWinApp*)self);
 	}
 
 	internal unsafe static uint GetRecoveryPingInterval(CWinApp* self)
@@ -550,22 +550,22 @@ internal partial class Module1
 	internal unsafe static void DestroyStream(IoStream* self)
 	{
 		IoStream* stream = (IoStream*)((uint)self + 80);
-		dot(stream);
-		eqa((IosBase*)stream);
+		DestroyIos(stream);
+		DestroyIosBase((IosBase*)stream);
 	}
 
 	internal unsafe static float GetAverageStat(PerformanceAlertChecker* pObj, StatQueue* statQueue, uint statMinutes)
 	{
-		if (dnp(pObj, statQueue, statMinutes))
+		if (IsStatWindowFull(pObj, statQueue, statMinutes))
 		{
-			float total = dnr(pObj, statQueue);
+			float total = SumStats(pObj, statQueue);
 			// Divides the summed readings by the number of 12-byte items now queued. For example,
 			// 60 items totalling 1800 give 30. The count is found by whole-number division before
 			// it becomes a float.
 			return (float)((double)total / (double)(float)((*(int*)((uint)statQueue + 4) - *(int*)statQueue) / 12));
 		}
-		// A -1 result means dnp rejected the queue for this window, so callers must treat any
-		// negative result as "no average".
+		// A -1 result means IsStatWindowFull rejected the queue for this window, so callers must
+		// treat any negative result as "no average".
 		return -1f;
 	}
 
@@ -629,7 +629,7 @@ internal partial class Module1
 
 	internal unsafe static void PushStat(StatQueue* self, STAT_ITEM* _Val)
 	{
-		doh(self, _Val);
+		PushBackStat(self, _Val);
 	}
 
 	internal unsafe static StatQueue* InitStatQueue(StatQueue* self)
@@ -642,9 +642,9 @@ internal partial class Module1
 
 	internal unsafe static int PutBackChar(FileBuffer* self, int _Meta)
 	{
-		sbyte* next = eqo((StreamBuffer*)self);
+		sbyte* next = gptr((StreamBuffer*)self);
 		// Put-back needs a current position that lies past the start of the get area.
-		if (next != null && (uint)next > (uint)eqp((StreamBuffer*)self))
+		if (next != null && (uint)next > (uint)eback((StreamBuffer*)self))
 		{
 			bool matches;
 			if (-1 != _Meta)
@@ -661,10 +661,10 @@ internal partial class Module1
 			// 60 is clear, it is written even on a mismatch.
 			if (matches || ((*(int*)((uint)self + 60) & 2) == 0))
 			{
-				eql((StreamBuffer*)self, -1);
+				gbump((StreamBuffer*)self, -1);
 				if (-1 != _Meta)
 				{
-					*eqo((StreamBuffer*)self) = (sbyte)_Meta;
+					*gptr((StreamBuffer*)self) = (sbyte)_Meta;
 				}
 				// A successful put-back of end-of-file returns 0, so success is never mistaken for
 				// failure (-1).
@@ -764,7 +764,7 @@ internal partial class Module1
 
 	internal unsafe static AlertMapIterator* FindMapEntry(AlertMap* self, AlertMapIterator* n, uint* _Keyval)
 	{
-		*(int*)n = (int)drb(self, _Keyval);
+		*(int*)n = (int)FindMapNode(self, _Keyval);
 		return n;
 	}
 
@@ -787,7 +787,7 @@ internal partial class Module1
 			while (0 != *end);
 		}
 		uint size = (uint)(int)((uint)end - (uint)_Ptr);
-		return dps(self, _Ptr, size);
+		return AssignChars(self, _Ptr, size);
 	}
 
 	internal unsafe static sbyte* GetBufferData(StringStorage* self)
@@ -921,7 +921,7 @@ internal partial class Module1
 
 	internal unsafe static STAT_ITEM* CopyStats(STAT_ITEM* _First, STAT_ITEM* _Last, STAT_ITEM* _Dest)
 	{
-		return drw(_First, _Last, _Dest);
+		return MemmoveStats(_First, _Last, _Dest);
 	}
 
 	internal unsafe static STAT_ITEM* ForwardStat(STAT_ITEM* _Arg)
@@ -1021,12 +1021,12 @@ internal partial class Module1
 
 	internal unsafe static void MoveStatsInto(StatQueue* self, STAT_ITEM* _First, STAT_ITEM* _Last, STAT_ITEM* _Dest)
 	{
-		dsf(_First, _Last, _Dest, (StatAllocator*)self);
+		UninitializedMoveStats(_First, _Last, _Dest, (StatAllocator*)self);
 	}
 
 	internal unsafe static STAT_ITEM* MoveStats(StatQueue* self, STAT_ITEM* _First, STAT_ITEM* _Last, STAT_ITEM* _Dest)
 	{
-		return dsf(_First, _Last, _Dest, (StatAllocator*)self);
+		return UninitializedMoveStats(_First, _Last, _Dest, (StatAllocator*)self);
 	}
 
 	internal unsafe static uint MaxStatCount(StatQueue* self)
@@ -1036,18 +1036,19 @@ internal partial class Module1
 
 	internal unsafe static STAT_ITEM* AllocateStats(StatAllocator* self, uint _Count)
 	{
-		// Larger counts go to bwa before the multiply, because count * 12 would wrap in 32 bits.
+		// Larger counts go to ThrowLengthError before the multiply, because count * 12 would wrap in
+		// 32 bits.
 		if (_Count > 357913941)
 		{
-			bwa();
+			ThrowLengthError();
 		}
 		uint byteCount = _Count * 12;
 		void* result;
-		// Blocks of 4096 bytes or more go through cze and smaller ones through new. A zero count
-		// allocates nothing and yields null.
+		// Blocks of 4096 bytes or more go through AllocateAligned and smaller ones through new. A zero
+		// count allocates nothing and yields null.
 		if (byteCount >= 4096)
 		{
-			result = cze(byteCount);
+			result = AllocateAligned(byteCount);
 		}
 		else if (byteCount != 0)
 		{

@@ -86,7 +86,7 @@ internal partial class Module1
 		delete(_Block);
 	}
 
-	internal unsafe static void* cze(uint _Bytes)
+	internal unsafe static void* AllocateAligned(uint _Bytes)
 	{
 		return @new(_Bytes);
 	}
@@ -99,7 +99,7 @@ internal partial class Module1
 
 	// memcpy_s: 22 (EINVAL) for a null pointer, 34 (ERANGE) when the destination is too small;
 	// either clears a destination that is there.
-	internal unsafe static int dji(void* _Dst, uint _DstSize, void* _Src, uint _Count)
+	internal unsafe static int memcpy_s(void* _Dst, uint _DstSize, void* _Src, uint _Count)
 	{
 		if (_Count == 0)
 		{

@@ -38,7 +38,7 @@ internal partial class Module1
 	}
 
 	// CArchive::Read from the archive's buffer (current at 28, end at 32): the count read.
-	internal unsafe static uint eos(CArchive* self, void* lpBuf, uint nMax)
+	internal unsafe static uint Read(CArchive* self, void* lpBuf, uint nMax)
 	{
 		uint current = (uint)(*(int*)((uint)self + 28));
 		uint count = Math.Min(nMax, (uint)(*(int*)((uint)self + 32)) - current);
@@ -48,11 +48,11 @@ internal partial class Module1
 	}
 
 	// CStringArray::SetAtGrow: the element becomes a heap copy of the string.
-	internal unsafe static void eox(CStringArray* self, int nIndex, sbyte* newElement)
+	internal unsafe static void SetAtGrow(CStringArray* self, int nIndex, sbyte* newElement)
 	{
 		if (nIndex >= *(int*)((uint)self + 8))
 		{
-			epg(self, nIndex + 1, -1);
+			SetSize(self, nIndex + 1, -1);
 		}
 		int length = (int)StringLength(newElement);
 		sbyte* copy = (sbyte*)@new((uint)length + 1);
@@ -62,14 +62,14 @@ internal partial class Module1
 		*element = (int)copy;
 	}
 
-	internal unsafe static void eox(CStringArray* self, int nIndex, ATL.CString* newElement)
+	internal unsafe static void SetAtGrow(CStringArray* self, int nIndex, ATL.CString* newElement)
 	{
-		eox(self, nIndex, (sbyte*)(*(int*)newElement));
+		SetAtGrow(self, nIndex, (sbyte*)(*(int*)newElement));
 	}
 
 	// CStringArray::SetSize: frees the elements past the new size, and the array at size 0; grows the
 	// array to at least twice its capacity, new elements empty.
-	internal unsafe static void epg(CStringArray* self, int nNewSize, int nGrowBy)
+	internal unsafe static void SetSize(CStringArray* self, int nNewSize, int nGrowBy)
 	{
 		if (nGrowBy >= 0)
 		{
@@ -106,7 +106,7 @@ internal partial class Module1
 	}
 
 	// CWinApp's destructor: the host's teardown, which this stand-in has nothing of.
-	internal unsafe static void ept(CWinApp* self)
+	internal unsafe static void DestroyWinApp(CWinApp* self)
 	{
 	}
 }

@@ -7,7 +7,7 @@ internal partial class Module1
 {
 	// vector<STAT_ITEM>::push_back: grows through the code's own CalculateGrowth, AllocateStats and
 	// MoveStats, then frees the old block.
-	internal unsafe static void doh(StatQueue* self, STAT_ITEM* _Val)
+	internal unsafe static void PushBackStat(StatQueue* self, STAT_ITEM* _Val)
 	{
 		uint last = (uint)(*(int*)((uint)self + 4));
 		if (last != (uint)(*(int*)((uint)self + 8)))
@@ -19,7 +19,7 @@ internal partial class Module1
 		uint count = GetStatCount(self);
 		if (count == MaxStatCount(self))
 		{
-			bwa();
+			ThrowLengthError();
 		}
 		uint capacity = CalculateGrowth(self, count + 1);
 		STAT_ITEM* block = AllocateStats((StatAllocator*)self, capacity);
@@ -32,36 +32,36 @@ internal partial class Module1
 		*(int*)((uint)self + 8) = (int)((uint)block + capacity * 12);
 	}
 
-	internal unsafe static STAT_ITEM* dsf(STAT_ITEM* _First, STAT_ITEM* _Last, STAT_ITEM* _Dest, StatAllocator* _Al)
+	internal unsafe static STAT_ITEM* UninitializedMoveStats(STAT_ITEM* _First, STAT_ITEM* _Last, STAT_ITEM* _Dest, StatAllocator* _Al)
 	{
-		return drw(_First, _Last, _Dest);
+		return MemmoveStats(_First, _Last, _Dest);
 	}
 
-	internal unsafe static STAT_ITEM* drw(STAT_ITEM* _First, STAT_ITEM* _Last, STAT_ITEM* _Dest)
+	internal unsafe static STAT_ITEM* MemmoveStats(STAT_ITEM* _First, STAT_ITEM* _Last, STAT_ITEM* _Dest)
 	{
 		uint byteCount = (uint)_Last - (uint)_First;
 		memmove(_Dest, _First, byteCount);
 		return (STAT_ITEM*)((uint)_Dest + byteCount);
 	}
 
-	internal static void bwa()
+	internal static void ThrowLengthError()
 	{
 		throw new InvalidOperationException("vector<T> too long");
 	}
 
-	internal unsafe static AlertMapNode* cty(AlertMapNodeAllocator* _Al, uint _Count)
+	internal unsafe static AlertMapNode* AllocateMapNodes(AlertMapNodeAllocator* _Al, uint _Count)
 	{
 		return (AlertMapNode*)@new(_Count * 44);
 	}
 
-	internal unsafe static AlertNode* dfr(AlertListAllocator* _Al, uint _Count)
+	internal unsafe static AlertNode* AllocateListNodes(AlertListAllocator* _Al, uint _Count)
 	{
 		return (AlertNode*)@new(_Count * 12);
 	}
 
 	// map find: walks the tree from the root (the head's parent) for the lowest node whose key is not
 	// below the key; gives the head when that node's key differs or there is none.
-	internal unsafe static AlertMapNode* drb(AlertMap* self, uint* _Keyval)
+	internal unsafe static AlertMapNode* FindMapNode(AlertMap* self, uint* _Keyval)
 	{
 		uint head = (uint)(*(int*)self);
 		uint found = head;
@@ -86,7 +86,7 @@ internal partial class Module1
 
 	// string::assign(ptr, count): past the capacity the chars move to a new heap buffer (of at least
 	// half as much again) and the old heap buffer is freed.
-	internal unsafe static StdString* dps(StdString* self, sbyte* _Ptr, uint _Count)
+	internal unsafe static StdString* AssignChars(StdString* self, sbyte* _Ptr, uint _Count)
 	{
 		uint capacity = (uint)(*(int*)((uint)self + 20));
 		if (_Count > capacity)
@@ -110,28 +110,28 @@ internal partial class Module1
 		return self;
 	}
 
-	internal unsafe static sbyte* eqo(StreamBuffer* self)
+	internal unsafe static sbyte* gptr(StreamBuffer* self)
 	{
 		return (sbyte*)(*(int*)((uint)self + 8));
 	}
 
-	internal unsafe static sbyte* eqp(StreamBuffer* self)
+	internal unsafe static sbyte* eback(StreamBuffer* self)
 	{
 		return (sbyte*)(*(int*)((uint)self + 4));
 	}
 
-	internal unsafe static void eql(StreamBuffer* self, int _Off)
+	internal unsafe static void gbump(StreamBuffer* self, int _Off)
 	{
 		*(int*)((uint)self + 8) += _Off;
 	}
 
 	// basic_ios owns nothing of its own.
-	internal unsafe static void dot(IoStream* self)
+	internal unsafe static void DestroyIos(IoStream* self)
 	{
 	}
 
 	// ios_base frees its locale block.
-	internal unsafe static void eqa(IosBase* self)
+	internal unsafe static void DestroyIosBase(IosBase* self)
 	{
 		delete((void*)(*(int*)((uint)self + 4)));
 		*(int*)((uint)self + 4) = 0;
