@@ -204,7 +204,7 @@ internal partial class Module1
 		}
 	}
 
-	internal unsafe static void delete(void* A_0, void* A_1, aa.__clr_placement_new_t A_2)
+	internal unsafe static void delete(void* _Block, void* _Where, aa.__clr_placement_new_t placement)
 	{
 	}
 
@@ -369,7 +369,7 @@ internal partial class Module1
 		return (tagDISKSTRUCT*)(*(int*)((uint)self + 4));
 	}
 
-	internal unsafe static void delete(void* A_0, void* A_1, r.__clr_placement_new_t A_2)
+	internal unsafe static void delete(void* _Block, void* _Where, r.__clr_placement_new_t placement)
 	{
 	}
 
@@ -378,7 +378,7 @@ internal partial class Module1
 		return _Where;
 	}
 
-	internal unsafe static void delete(void* A_0, void* A_1, ab.__clr_placement_new_t A_2)
+	internal unsafe static void delete(void* _Block, void* _Where, ab.__clr_placement_new_t placement)
 	{
 	}
 
@@ -446,7 +446,7 @@ internal partial class Module1
 		return *(int*)((uint)self + 172) & 1;
 	}
 
-	internal unsafe static void delete(void* A_0, void* A_1, z.__clr_placement_new_t A_2)
+	internal unsafe static void delete(void* _Block, void* _Where, z.__clr_placement_new_t placement)
 	{
 	}
 
@@ -455,7 +455,7 @@ internal partial class Module1
 		return _Where;
 	}
 
-	internal unsafe static void delete(void* A_0, void* A_1, m.__clr_placement_new_t A_2)
+	internal unsafe static void delete(void* _Block, void* _Where, m.__clr_placement_new_t placement)
 	{
 	}
 
@@ -503,7 +503,7 @@ internal partial class Module1
 		return (tagNICSTRUCT*)(*(int*)((uint)self + 4));
 	}
 
-	internal unsafe static void delete(void* A_0, void* A_1, u.__clr_placement_new_t A_2)
+	internal unsafe static void delete(void* _Block, void* _Where, u.__clr_placement_new_t placement)
 	{
 	}
 
@@ -684,9 +684,9 @@ internal partial class Module1
 		return result;
 	}
 
-	internal unsafe static StatIterator* InitStatIterator(StatIterator* self, STAT_ITEM* A_0, _Container_base0* A_1)
+	internal unsafe static StatIterator* InitStatIterator(StatIterator* self, STAT_ITEM* _Parg, _Container_base0* _Pvector)
 	{
-		*(int*)self = (int)A_0;
+		*(int*)self = (int)_Parg;
 		return self;
 	}
 
@@ -847,9 +847,9 @@ internal partial class Module1
 		return (uint)(int)((uint)end - (uint)_First);
 	}
 
-	internal unsafe static AlertMapIterator* InitMapIterator(AlertMapIterator* self, AlertNode* A_0, AlertList* A_1)
+	internal unsafe static AlertMapIterator* InitMapIterator(AlertMapIterator* self, AlertNode* _Pnode, AlertList* _Plist)
 	{
-		*(int*)self = (int)A_0;
+		*(int*)self = (int)_Pnode;
 		return self;
 	}
 
@@ -934,7 +934,7 @@ internal partial class Module1
 		return _Ptr;
 	}
 
-	internal unsafe static StatStorage* InitStatStorage(StatStorage* self, _Zero_then_variadic_args_t A_0)
+	internal unsafe static StatStorage* InitStatStorage(StatStorage* self, _Zero_then_variadic_args_t tag)
 	{
 		*(int*)self = 0;
 		*(int*)((uint)self + 4) = 0;
