@@ -12,14 +12,14 @@ internal partial class Module1
 
 	internal unsafe static AlertInsertResult* ConstructInsertResult(AlertInsertResult* self, AlertTreeNode** _Val1, bool* _Val2)
 	{
-		*(int*)self = (int)(uint)(*(int*)_Val1);
+		*(int*)self = *(int*)_Val1;
 		*(sbyte*)((uint)self + 4) = *(sbyte*)_Val2;
 		return self;
 	}
 
 	internal unsafe static AlertInsertResult* ConstructInsertResultMoved(AlertInsertResult* self, AlertTreeNode** _Val1, bool* _Val2)
 	{
-		*(int*)self = (int)(uint)(*(int*)_Val1);
+		*(int*)self = *(int*)_Val1;
 		*(sbyte*)((uint)self + 4) = *(sbyte*)_Val2;
 		return self;
 	}
@@ -37,10 +37,10 @@ internal partial class Module1
 	{
 		// The span is measured in bytes. memmove allows the source and destination to overlap, and
 		// an empty range copies nothing and returns _Dest.
-		uint byteCount = (uint)(int)((uint)_Last - (uint)_First);
-		memmove((void*)_Dest, (void*)_First, byteCount);
+		uint byteCount = (uint)_Last - (uint)_First;
+		memmove(_Dest, _First, byteCount);
 		// Returns the position just past the last copied pointer, ready for the next append.
-		return (tagALERTSTRUCT**)((int)byteCount + (uint)_Dest);
+		return (tagALERTSTRUCT**)((uint)_Dest + byteCount);
 	}
 
 	internal unsafe static tagALERTSTRUCT*** ForwardAlertPointerRef(tagALERTSTRUCT*** _Arg) => _Arg;
@@ -54,15 +54,15 @@ internal partial class Module1
 
 	internal unsafe static AlertTreeNode** ForwardNodeRef(AlertTreeNode** _Val) => _Val;
 
-	internal unsafe static void* UnwrapNodeRef(AlertTreeNode** _It) => (void*)_It;
+	internal unsafe static void* UnwrapNodeRef(AlertTreeNode** _It) => _It;
 
 	internal unsafe static AlertTreeNode** MoveNodeRef(AlertTreeNode** _Arg) => _Arg;
 
 	internal unsafe static AlertTreeNode* ExchangeNode(AlertTreeNode** _Val, void** _New_val)
 	{
 		// The old value is read before the new one is stored, so it can be returned.
-		nint previous = (int)(uint)(*(int*)_Val);
-		*(int*)_Val = (int)(uint)(*(int*)_New_val);
+		nint previous = *(int*)_Val;
+		*(int*)_Val = *(int*)_New_val;
 		return (AlertTreeNode*)previous;
 	}
 
@@ -73,8 +73,7 @@ internal partial class Module1
 		if (node != 0)
 		{
 			// Must match the node size used for allocation.
-			uint size = 44u;
-			delete((void*)node, size);
+			delete((void*)node, 44u);
 		}
 	}
 
@@ -87,14 +86,14 @@ internal partial class Module1
 
 	internal unsafe static AlertMapNode* ReleaseNodeHolder(AlertMapNodeHolder* self)
 	{
-		int node = (int)(uint)(*(int*)((uint)self + 4));
+		int node = *(int*)((uint)self + 4);
 		*(int*)((uint)self + 4) = 0;
 		return (AlertMapNode*)node;
 	}
 
 	internal unsafe static AlertMapNodeHolder* InitNodeHolder(AlertMapNodeHolder* self, AlertMapNodeAllocator* _Al_)
 	{
-		*(int*)self = (int)(uint)_Al_;
+		*(int*)self = (int)_Al_;
 		*(int*)((uint)self + 4) = 0;
 		return self;
 	}
@@ -108,25 +107,25 @@ internal partial class Module1
 
 	internal unsafe static AlertListNodeHolder* InitListNodeHolder(AlertListNodeHolder* self, AlertListAllocator* _Al_)
 	{
-		*(int*)self = (int)(uint)_Al_;
+		*(int*)self = (int)_Al_;
 		*(int*)((uint)self + 4) = 0;
 		return self;
 	}
 
 	internal unsafe static void ConstructNodePointer(AlertMapNode** _Obj, AlertMapNode** self)
 	{
-		*(int*)_Obj = (int)(uint)(*(int*)self);
+		*(int*)_Obj = *(int*)self;
 	}
 
 	internal unsafe static void ConstructAlertEntry(AlertListAllocator* allocator, AlertEntry* _Ptr, AlertPair* self)
 	{
-		*(int*)_Ptr = (int)(uint)(*(int*)self);
+		*(int*)_Ptr = *(int*)self;
 		AssignAlert((tagALERTSTRUCT*)((uint)_Ptr + 4), (tagALERTSTRUCT*)((uint)self + 4));
 	}
 
 	internal unsafe static void ConstructNodeRef(AlertTreeNode** _Obj, AlertTreeNode** self)
 	{
-		*(int*)_Obj = (int)(uint)(*(int*)self);
+		*(int*)_Obj = *(int*)self;
 	}
 
 	internal unsafe static AlertTreeNode** ForwardNodeRefArg(AlertTreeNode** _Arg) => _Arg;
@@ -135,32 +134,32 @@ internal partial class Module1
 
 	internal unsafe static void ConstructAlertPointer(tagALERTSTRUCT** _Obj, tagALERTSTRUCT** self)
 	{
-		*(int*)_Obj = (int)(uint)(*(int*)self);
+		*(int*)_Obj = *(int*)self;
 	}
 
 	internal unsafe static AlertMapNode* ExchangeNodePointer(AlertMapNode** _Val, void** _New_val)
 	{
-		nint previous = (int)(uint)(*(int*)_Val);
-		*(int*)_Val = (int)(uint)(*(int*)_New_val);
+		nint previous = *(int*)_Val;
+		*(int*)_Val = *(int*)_New_val;
 		return (AlertMapNode*)previous;
 	}
 
 	internal unsafe static AlertEntry* InitAlertEntry(AlertEntry* self, AlertPair* _Right)
 	{
-		*(int*)self = (int)(uint)(*(int*)_Right);
+		*(int*)self = *(int*)_Right;
 		AssignAlert((tagALERTSTRUCT*)((uint)self + 4), (tagALERTSTRUCT*)((uint)_Right + 4));
 		return self;
 	}
 
-	internal unsafe static void* UnwrapConstIterator(AlertConstIterator* _It) => (void*)_It;
+	internal unsafe static void* UnwrapConstIterator(AlertConstIterator* _It) => _It;
 
 	internal unsafe static AlertMapNode** ForwardNodePointer(AlertMapNode** _Arg) => _Arg;
 
-	internal unsafe static void* UnwrapAlertEntry(AlertEntry* _It) => (void*)_It;
+	internal unsafe static void* UnwrapAlertEntry(AlertEntry* _It) => _It;
 
 	internal unsafe static tagALERTSTRUCT** MoveAlertPointer(tagALERTSTRUCT** _Val) => _Val;
 
-	internal unsafe static void* UnwrapAlertPointer(tagALERTSTRUCT** _It) => (void*)_It;
+	internal unsafe static void* UnwrapAlertPointer(tagALERTSTRUCT** _It) => _It;
 
 	internal unsafe static uint* ForwardKey(uint* _Arg) => _Arg;
 
@@ -334,8 +333,7 @@ internal partial class Module1
 	internal unsafe static float GetMaxDiskBusyPercent(DISK_STAT_ITEM* self, DiskArray* diskArray)
 	{
 		float maxPercent = 0f;
-		tagDISKSTRUCT* disk;
-		disk = (tagDISKSTRUCT*)(*(int*)((uint)diskArray + 4));
+		tagDISKSTRUCT* disk = (tagDISKSTRUCT*)(*(int*)((uint)diskArray + 4));
 		int count = *(int*)((uint)diskArray + 8);
 		if (0 < count)
 		{
@@ -346,7 +344,7 @@ internal partial class Module1
 				// 100. For example, 0.25 and 0.10 give 35. The maximum starts at 0, so an empty
 				// array or all-negative readings give 0.
 				float percent = (float)(((double)*(float*)((uint)disk + 4) + *(float*)disk) * 100.0);
-				if (percent > (double)maxPercent)
+				if (percent > maxPercent)
 				{
 					maxPercent = percent;
 				}
@@ -480,7 +478,7 @@ internal partial class Module1
 			do
 			{
 				load = (float)((double)*(float*)((uint)nic + 4) + *(float*)nic);
-				if (load > (double)maxLoad)
+				if (load > maxLoad)
 				{
 					maxLoad = load;
 				}
@@ -786,7 +784,7 @@ internal partial class Module1
 			}
 			while (0 != *end);
 		}
-		uint size = (uint)(int)((uint)end - (uint)_Ptr);
+		uint size = (uint)end - (uint)_Ptr;
 		return AssignChars(self, _Ptr, size);
 	}
 
@@ -844,7 +842,7 @@ internal partial class Module1
 			}
 			while (0 != *end);
 		}
-		return (uint)(int)((uint)end - (uint)_First);
+		return (uint)end - (uint)_First;
 	}
 
 	internal unsafe static AlertMapIterator* InitMapIterator(AlertMapIterator* self, AlertNode* _Pnode, AlertList* _Plist)
@@ -885,9 +883,8 @@ internal partial class Module1
 
 	internal static int TranslateOpenMode(int _Mode)
 	{
-		int flags = 0;
 		// Mode bit 1 clear gives 4, bit 2 clear adds 2, bit 8 adds 8, and bit 4 adds 0x10.
-		flags = (((_Mode & 1) != 0) ? flags : 4);
+		int flags = ((_Mode & 1) != 0) ? 0 : 4;
 		if ((_Mode & 2) == 0)
 		{
 			flags |= 2;
@@ -910,7 +907,7 @@ internal partial class Module1
 
 	internal unsafe static sbyte* MoveChars(sbyte* _First1, sbyte* _First2, uint _Count)
 	{
-		memmove((void*)_First1, (void*)_First2, _Count);
+		memmove(_First1, _First2, _Count);
 		return _First1;
 	}
 
