@@ -18,8 +18,7 @@ namespace IsAdministrator {
                     // zero.
                     Environment.ExitCode = -1;
                     foreach (ManagementObject managementObject in objectSearcher.Get()) {
-                        String tmp = managementObject["PartComponent"].ToString();
-                        ManagementObject user = new ManagementObject(tmp);
+                        ManagementObject user = new ManagementObject(managementObject["PartComponent"].ToString());
                         // Both sides are upper-cased, so the match ignores case; only the Name
                         // part is compared, so a same-named account from another domain also
                         // counts.

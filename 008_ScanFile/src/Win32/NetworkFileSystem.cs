@@ -27,7 +27,7 @@ namespace ScanFile.Win32
             nr.lpLocalName = localName; // Drive letter
             nr.lpRemoteName = remoteName; // Actual shared path
             // Zero flags mean None, so the mapping is not saved to the user profile.
-            UnsafeNativeMethods.ConnectFlags cf = new UnsafeNativeMethods.ConnectFlags(); ;
+            UnsafeNativeMethods.ConnectFlags cf = UnsafeNativeMethods.ConnectFlags.None;
 
             // Password comes before user name, matching the native parameter order.
             int ret = UnsafeNativeMethods.WNetAddConnection3(IntPtr.Zero, nr, password, userName, cf);
@@ -35,8 +35,7 @@ namespace ScanFile.Win32
             if (ret != 0)
             {
                 // e.g. ERROR_ALREADY_ASSIGNED (Drive letter is already in use.)
-                System.ComponentModel.Win32Exception w32 = new System.ComponentModel.Win32Exception(ret);
-                throw w32;
+                throw new Win32Exception(ret);
             }
 
         } // End of Map
@@ -52,13 +51,12 @@ namespace ScanFile.Win32
          * */
         public static void Unmap(string name, bool force)
         {
-            UnsafeNativeMethods.ConnectFlags cf = new UnsafeNativeMethods.ConnectFlags(); ;
+            UnsafeNativeMethods.ConnectFlags cf = UnsafeNativeMethods.ConnectFlags.None;
             // When force is false, the call may fail if files on the connection are still open.
             int ret = UnsafeNativeMethods.WNetCancelConnection2(name, cf, force);
             if (ret != 0)
             {
-                System.ComponentModel.Win32Exception w32 = new System.ComponentModel.Win32Exception(ret);
-                throw w32;
+                throw new Win32Exception(ret);
             }
         } // endo of Unmap
 
